@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace BeldaTorExample
+{
+    public partial class App : Application
+    {
+    }
+}
