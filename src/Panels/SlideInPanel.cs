@@ -465,22 +465,22 @@ namespace PritaNix.Controls.Panels
             switch (direction)
             {
                 case Direction.Top:
-                    doubleAnimation.From = 0;
+                    doubleAnimation.From = TopOffset;
                     doubleAnimation.To = ActualHeight + BottomOffset;
                     await AnimateAsync(element, doubleAnimation, TopProperty, true);
                     break;
                 case Direction.Left:
-                    doubleAnimation.From = 0;
+                    doubleAnimation.From = LeftOffset;
                     doubleAnimation.To = -ActualWidth - LeftOffset;
                     await AnimateAsync(element, doubleAnimation, LeftProperty, true);
                     break;
                 case Direction.Bottom:
-                    doubleAnimation.From = 0;
+                    doubleAnimation.From = TopOffset;
                     doubleAnimation.To = -ActualHeight - TopOffset;
                     await AnimateAsync(element, doubleAnimation, TopProperty, true);
                     break;
                 case Direction.Right:
-                    doubleAnimation.From = 0;
+                    doubleAnimation.From = LeftOffset;
                     doubleAnimation.To = ActualWidth + RightOffset;
                     await AnimateAsync(element, doubleAnimation, LeftProperty, true);
                     break;
@@ -517,7 +517,14 @@ namespace PritaNix.Controls.Panels
 
             // Clearing the animations on both axes removes any held end value from an earlier
             // slide. Without this, the base values set by SlideIn would be masked, and a view that
-            // moved on the other axis could stay pinned off-screen.
+            // moved on the other axis could stay pinned off-screen. A view that slides out first
+            // takes its held position as its base values, so it does not jump back to where its
+            // slide-in started.
+            if (slideOut)
+            {
+                element.SetValue(TopProperty, element.GetValue(TopProperty));
+                element.SetValue(LeftProperty, element.GetValue(LeftProperty));
+            }
             element.BeginAnimation(TopProperty, null);
             element.BeginAnimation(LeftProperty, null);
             element.BeginAnimation(dependencyProperty, doubleAnimation);
