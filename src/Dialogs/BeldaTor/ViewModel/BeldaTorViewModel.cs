@@ -417,7 +417,11 @@ public class BeldaTorViewModel : AlbeLix.ViewModels.BaseViewModel
 		{
 			this._customMessageBoxContent = value;
 			// Both links are cleared first so replacing the content never keeps the previous
-			// content's command or validation.
+			// content's command or validation, and the previous command is unsubscribed.
+			if (this._customMessageBoxContentButtonClickCommand != null)
+			{
+				this._customMessageBoxContentButtonClickCommand.ButtonClicked -= RouteButtonClick;
+			}
 			this._customMessageBoxContentButtonClickCommand = null;
 			this._customMessageBoxValidationAtButtonClickInterface = null;
 			if (value != null)
@@ -434,8 +438,8 @@ public class BeldaTorViewModel : AlbeLix.ViewModels.BaseViewModel
 				}
 				if (this._customMessageBoxContentButtonClickCommand != null)
 				{
-					// The subscription is removed again only when a result is delivered, in the
-					// button and title bar close handlers.
+					// The subscription is removed again when a result is delivered, in the button
+					// and title bar close handlers, or when the content is replaced.
 					this._customMessageBoxContentButtonClickCommand.ButtonClicked += RouteButtonClick;
 				}
 				if (value is IBeldaTorValidationAtButtonClick beldaTorValidationAtButtonClick)
