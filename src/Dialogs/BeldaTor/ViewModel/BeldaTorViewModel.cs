@@ -14,7 +14,7 @@ namespace PritaNix.Controls.Dialogs.BeldaTor.ViewModel;
 /// State for one dialog; the View properties are derived and raise their own change notifications
 /// from the setters they depend on.
 /// </summary>
-public class BeldaTorViewModel : AlbeLix.ViewModels.BaseViewModel
+public class BeldaTorViewModel : BaseViewModel
 {
 	private Visibility _backgroundRectangleVisibility = Visibility.Visible;
 
@@ -219,35 +219,35 @@ public class BeldaTorViewModel : AlbeLix.ViewModels.BaseViewModel
 	{
 		get
 		{
-			Style s = Application.Current.TryFindResource("BeldaTorBorderStyle") as Style;
+			Style style = Application.Current.TryFindResource("BeldaTorBorderStyle") as Style;
 			if (this.IsWindowMode)
 			{
-				s = Application.Current.TryFindResource("BeldaTorBorderInWindowModeStyle") as Style;
+				style = Application.Current.TryFindResource("BeldaTorBorderInWindowModeStyle") as Style;
 			}
 			if (this._customMessageBoxContent != null)
 			{
 				if (this.CustomMessageBoxBorderStyle != null)
 				{
-					s = this.CustomMessageBoxBorderStyle;
+					style = this.CustomMessageBoxBorderStyle;
 				}
 				// The custom content width caps the border; a zero width, for example before
 				// layout, falls back to 1000, giving a MaxWidth of 1030.
 				_customMessageBoxContent.Measure(new Size(double.PositiveInfinity, _customMessageBoxContent.ActualHeight));
-				double num = _customMessageBoxContent.DesiredSize.Width;
-				if (Math.Abs(num) < 0.001)
+				double contentWidth = _customMessageBoxContent.DesiredSize.Width;
+				if (Math.Abs(contentWidth) < 0.001)
 				{
-					num = 1000.0;
+					contentWidth = 1000.0;
 				}
 				// A derived style keeps the chosen base style and only adds the width limit.
-				Style val = new Style
+				Style widthLimitedStyle = new Style
 				{
 					TargetType = typeof(Border),
-					BasedOn = s
+					BasedOn = style
 				};
-				val.Setters.Add(new Setter(FrameworkElement.MaxWidthProperty, num + 30.0));
-				s = val;
+				widthLimitedStyle.Setters.Add(new Setter(FrameworkElement.MaxWidthProperty, contentWidth + 30.0));
+				style = widthLimitedStyle;
 			}
-			return s;
+			return style;
 		}
 	}
 
@@ -571,8 +571,8 @@ public class BeldaTorViewModel : AlbeLix.ViewModels.BaseViewModel
 			}
 			// Closing from the title bar reports OK for an OK-only dialog and Cancel for every
 			// other button set.
-			MessageBoxResult arg = ((this.Buttons == MessageBoxButton.OK) ? MessageBoxResult.OK : MessageBoxResult.Cancel);
-			this.ButtonClickedCommand.Execute(arg);
+			MessageBoxResult closeResult = this.Buttons == MessageBoxButton.OK ? MessageBoxResult.OK : MessageBoxResult.Cancel;
+			this.ButtonClickedCommand.Execute(closeResult);
 		}
 	}
 }
