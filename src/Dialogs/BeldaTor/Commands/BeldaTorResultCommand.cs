@@ -31,7 +31,7 @@ public class BeldaTorResultCommand : ICommand
 	}
 
 	/// <summary>
-	/// Initializes a new instance of the <see cref="T:PritaNix.Controls.Dialogs.BeldaTor.Commands.BeldaTorResultCommand" /> class.
+	/// Initializes a new instance of the <see cref="BeldaTorResultCommand" /> class.
 	/// </summary>
 	/// <param name="execute">Closure to be executed on behalf of this command.</param>
 	public BeldaTorResultCommand(Action<MessageBoxResult> execute)
@@ -40,16 +40,16 @@ public class BeldaTorResultCommand : ICommand
 	}
 
 	/// <summary>
-	/// Initializes a new instance of the <see cref="T:PritaNix.Controls.Dialogs.BeldaTor.Commands.BeldaTorResultCommand" /> class.
+	/// Initializes a new instance of the <see cref="BeldaTorResultCommand" /> class.
 	/// </summary>
 	/// <param name="execute">Closure to be executed on behalf of this command.</param>
 	/// <param name="canExecute">Closure that determines if the command executed returned true.</param>
-	/// <exception cref="T:System.ArgumentNullException"></exception>
+	/// <exception cref="ArgumentNullException"></exception>
 	public BeldaTorResultCommand(Action<MessageBoxResult> execute, Predicate<MessageBoxResult> canExecute)
 	{
 		if (execute == null)
 		{
-			throw new ArgumentNullException("execute");
+			throw new ArgumentNullException(nameof(execute));
 		}
 		this._execute = execute;
 		this._canExecute = canExecute;
