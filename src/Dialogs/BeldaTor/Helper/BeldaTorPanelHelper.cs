@@ -39,9 +39,8 @@ internal class BeldaTorPanelHelper
 		}
 		// A Grid as window content gets the panel directly, spanning all rows and columns so it
 		// overlays the whole window.
-		if (mainWindow.Content is Grid)
+		if (mainWindow.Content is Grid grid)
 		{
-			Grid grid = (Grid)mainWindow.Content;
 			int columnCount = grid.ColumnDefinitions.Count;
 			int rowCount = grid.RowDefinitions.Count;
 			BeldaTorPanel beldaTorPanel = new BeldaTorPanel();
@@ -126,9 +125,9 @@ internal class BeldaTorPanelHelper
 		{
 			// Direct children are checked before any grandchildren, so the shallowest Grid wins.
 			DependencyObject child = VisualTreeHelper.GetChild(parent, i);
-			if (child is Grid)
+			if (child is Grid childGrid)
 			{
-				return (Grid)child;
+				return childGrid;
 			}
 			children.Add(child);
 		}
